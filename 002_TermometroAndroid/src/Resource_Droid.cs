@@ -1,0 +1,65 @@
+using Xamarin.Forms;
+using Android.Gms.Ads;
+using Android.Gms.Ads;
+using Android.Content;
+using Android.Provider;
+using Android;
+using Android.OS;
+using Android.App;
+using Application = Android.App.Application;
+using Xamarin.Forms;
+using Debug = System.Diagnostics.Debug;
+
+using AndroidX.Core.App;
+using System.Runtime.Versioning;
+using System.Runtime.CompilerServices;
+using Java.Lang;
+using Android.Content.Res;
+
+namespace Termometro.Droid
+{
+    public partial class Resource
+    {
+        public partial class Styleable
+        {
+            Styleable()
+            {
+            }
+        }
+
+        public class Xml
+        {
+            // aapt resource value: 0x7f120000
+            public const int image_share_filepaths = 2131886080;
+
+            // aapt resource value: 0x7f120001
+            public const int standalone_badge = 2131886081;
+
+            // aapt resource value: 0x7f120002
+            public const int standalone_badge_gravity_bottom_end = 2131886082;
+
+            // aapt resource value: 0x7f120003
+            public const int standalone_badge_gravity_bottom_start = 2131886083;
+
+            // aapt resource value: 0x7f120004
+            public const int standalone_badge_gravity_top_start = 2131886084;
+
+            // aapt resource value: 0x7f120005
+            public const int standalone_badge_offset = 2131886085;
+
+            // aapt resource value: 0x7f120006
+            public const int xamarin_essentials_fileprovider_file_paths = 2131886086;
+
+            static Xml()
+            {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+
+            Xml()
+            {
+            }
+        }
+    }
+
+
+}
