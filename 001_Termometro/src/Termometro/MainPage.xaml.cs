@@ -44,6 +44,70 @@ namespace Termometro {
         
         public static bool isInterstizialeCambioPaginaPronto = false;
 
+        // Interstiziale all'avvio: -1 nessuna inserzione da caricare
+        int LoadInterstizialeSU = -1;
+        int LoadInterstizialeSU_default = -1;
+
+        bool isFirst = true;
+        int secondi_animazioneAvvio = 2;
+        int AvvisoGps = 0;
+        int ContatoreForecast = 0;
+
+        public MainPage()
+        {
+            InitializeComponent();
+
+            var tocco = new TapGestureRecognizer();
+            tocco.Tapped += (s, e) =>
+            {
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    await Navigation.PushModalAsync(new Impostazioni());
+                });
+            };
+            ButtImpostazioni.GestureRecognizers.Add(tocco);
+
+            tocco = new TapGestureRecognizer();
+            tocco.Tapped += (s, e) =>
+            {
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    await ScattaFoto();
+                });
+            };
+            ButtFoto.GestureRecognizers.Add(tocco);
+
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                await Gps.AvviaGPS();
+            });
+
+            Device.StartTimer(new TimeSpan(0, 0, 1), () =>
+            {
+                AggiornaLabel();
+                return true;
+            });
+        }
+
+        // Visualizzo solo la skin scelta
+        void InizializzaSkin()
+        {
+            SLSkin1.IsVisible = Skin.IDSKIN == 1;
+            SLSkin2.IsVisible = Skin.IDSKIN == 2;
+            SLSkin3.IsVisible = Skin.IDSKIN == 3;
+            SLSkin4.IsVisible = Skin.IDSKIN == 4;
+            SLSkin5.IsVisible = Skin.IDSKIN == 5;
+            SLSkin6.IsVisible = Skin.IDSKIN == 6;
+        }
+
+        void CaricaInterstizialeSU()
+        {
+        }
+
+        void VisualizzaInterstizialeStartUP()
+        {
+        }
+
     }
 
     //******  FINE PAGINA PRINCIPALE

@@ -24,7 +24,7 @@ namespace Termometro
 
                     Foto.FotoPronta = false;
 
-                    await Navigation.PushAsync(new Foto());
+                    await Navigation.PushAsync(new Foto(null));
 
                 }
 

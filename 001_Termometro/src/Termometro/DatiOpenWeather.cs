@@ -1,0 +1,7 @@
+namespace Termometro
+{
+    public static class DatiOpenWeather
+    {
+        public static bool isAggiornati = false;
+    }
+}
