@@ -3,7 +3,7 @@
 # (stubs/Meteo) on a free loopback port; the PHONE_* variables of the caller reach the phone as they are.
 set -e
 cd "$(dirname "$0")/.."
-dotnet build Termometro.sln -v q --nologo -clp:ErrorsOnly >&2
+build=$(dotnet build Termometro.sln -v q --nologo 2>&1) || { echo "$build" >&2; exit 1; }
 PORT=$(python3 -c 'import socket; s = socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
 dotnet stubs/Meteo/bin/Debug/net10.0/Meteo.dll "$PORT" >/dev/null &
 trap 'kill $! 2>/dev/null' EXIT

@@ -48,7 +48,7 @@ namespace Termometro.Tests
         {
             var t = new Telefono();
             t.Stato["PHONE_LOCATION"] = "41.89,12.49,30";
-            var fine = Telefono.Ultima(t.Usa("swipe 5", "tap ButtImpostazioni", "tap ButtCambiaSkin", "tap Skin2", "back", "back", "wait 2.5"));
+            var fine = Telefono.Ultima(t.Usa("swipe 5", Telefono.Skin2, "wait 2.5"));
 
             Assert.Contains("LabTemperaturaSK2OutInt: \"17\"", fine);
             Assert.Contains("LabTemperaturaSK2OutDecimal: \".8\"", fine);

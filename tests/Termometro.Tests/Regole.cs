@@ -56,12 +56,10 @@ namespace Termometro.Tests
 
     public class GpsSpento
     {
-        const string Skin2 = "tap ButtImpostazioni\ntap ButtCambiaSkin\ntap Skin2\nback\nback";
-
         [Fact]
         public void LaSkin2AvvisaConIlPermessoESiApreLeImpostazioni()
         {
-            var s = Telefono.Schermate(new Telefono().Usa("swipe 4", "swipe 5", Skin2, "wait 1.5", "yes", "wait 1.1"));
+            var s = Telefono.Schermate(new Telefono().Usa("swipe 4", "swipe 5", Telefono.Skin2, "wait 1.5", "yes", "wait 1.1"));
 
             Assert.Contains("alert: GPS off | Turn on the location", s[8]);
             Assert.Contains("android: start action=android.settings.APPLICATION_DETAILS_SETTINGS data=package:it.lanbenix.roomtemp", s[9]);
@@ -74,7 +72,7 @@ namespace Termometro.Tests
         {
             var t = new Telefono();
             t.Stato["PHONE_PERMISSION"] = "denied";
-            var s = Telefono.Schermate(t.Usa("swipe 4", "swipe 5", Skin2, "wait 1.5"));
+            var s = Telefono.Schermate(t.Usa("swipe 4", "swipe 5", Telefono.Skin2, "wait 1.5"));
 
             Assert.Contains("-> denied", s[1]);
             Assert.DoesNotContain("alert:", s[8]);
@@ -84,8 +82,6 @@ namespace Termometro.Tests
 
     public class ServizioMeteo
     {
-        const string Skin2Giu = "tap ButtImpostazioni\ntap ButtCambiaSkin\ntap Skin2\nback\nback";
-
         [Fact]
         public async System.Threading.Tasks.Task GiuMostraTrattiniERiprovaQuandoTorna()
         {
@@ -93,8 +89,8 @@ namespace Termometro.Tests
             var t = new Telefono(porta);
             t.Stato["PHONE_LOCATION"] = "59.91,10.75";
             var uscita = "";
-            var telefono = System.Threading.Tasks.Task.Run(() => uscita = t.Usa("swipe 5", Skin2Giu, "wait 2", "wait 12"));
-            await System.Threading.Tasks.Task.Delay(5000);
+            var telefono = System.Threading.Tasks.Task.Run(() => uscita = t.Usa("swipe 5", Telefono.Skin2, "wait 2", "wait 13"));
+            await System.Threading.Tasks.Task.Delay(7000);
             using (new Meteo.Server(porta))
                 await telefono;
             var s = Telefono.Schermate(uscita);

@@ -52,6 +52,9 @@ namespace Termometro.Tests
             return uscita;
         }
 
+        // Settings, skin, the second skin, back to the main page
+        public const string Skin2 = "tap ButtImpostazioni\ntap ButtCambiaSkin\ntap Skin2\nback\nback";
+
         public static string[] Schermate(string uscita) => uscita.Split("== ").Skip(1).ToArray();
 
         public static string Ultima(string uscita) => Schermate(uscita).Last();
