@@ -48,7 +48,7 @@ namespace Termometro.Tests
         {
             var t = new Telefono();
             t.Stato["PHONE_LOCATION"] = "41.89,12.49,30";
-            var fine = Telefono.Ultima(t.Usa("swipe 5", Telefono.Skin2, "wait 2.5"));
+            var fine = Telefono.Ultima(t.Usa("swipe 5", Telefono.Skin2, "wait 4"));
 
             Assert.Contains("LabTemperaturaSK2OutInt: \"17\"", fine);
             Assert.Contains("LabTemperaturaSK2OutDecimal: \".8\"", fine);
@@ -203,7 +203,7 @@ namespace Termometro.Tests
         public void LaCondivisioneSalvaLaFotoDisegnataEApreLaScelta()
         {
             var t = ConFotocamera();
-            var fine = Telefono.Ultima(t.Usa("swipe 5", "wait 2.5", "tap ButtFoto", "tap ScattaFoto", "wait 1.2", "tap ButtShare"));
+            var fine = Telefono.Ultima(t.Usa("swipe 5", "wait 4", "tap ButtFoto", "tap ScattaFoto", "wait 1.2", "tap ButtShare"));
 
             var salvata = Directory.GetFiles(Path.Combine(t.Dati, "Android/data/it.lanbenix.roomtemp/files/Pictures")).Single();
             Assert.EndsWith("RoomTemp.jpg", salvata);

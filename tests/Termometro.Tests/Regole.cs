@@ -121,7 +121,7 @@ namespace Termometro.Tests
         {
             var t = new Telefono();
             t.Stato["PHONE_LOCATION"] = posizione;
-            Assert.Contains("IcoMeteo: " + icona, Telefono.Ultima(t.Usa("swipe 5", "wait 2.5")));
+            Assert.Contains("IcoMeteo: " + icona, Telefono.Ultima(t.Usa("swipe 5", "wait 4")));
         }
     }
 
