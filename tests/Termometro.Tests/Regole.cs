@@ -57,14 +57,17 @@ namespace Termometro.Tests
     public class GpsSpento
     {
         [Fact]
-        public void LaSkin2AvvisaConIlPermessoESiApreLeImpostazioni()
+        public void LaSkin2AvvisaConIlPermessoSiApreLeImpostazioniERiprova()
         {
-            var s = Telefono.Schermate(new Telefono().Usa("swipe 4", "swipe 5", Telefono.Skin2, "wait 1.5", "yes", "wait 1.1"));
+            var s = Telefono.Schermate(new Telefono().Usa("swipe 4", "swipe 5", Telefono.Skin2, "wait 1.5", "yes", "wait 1.1", "set PHONE_LOCATION 41.89,12.49", "wait 16"));
 
             Assert.Contains("alert: GPS off | Turn on the location", s[8]);
             Assert.Contains("android: start action=android.settings.APPLICATION_DETAILS_SETTINGS data=package:it.lanbenix.roomtemp", s[9]);
             Assert.DoesNotContain("alert:", s[9]);
             Assert.Contains("android: request permissions", s[10]);
+            // the GPS is tried again, and its position brings the forecast
+            Assert.Contains("LaNomeCitta: \"Roma\"", s[12]);
+            Assert.DoesNotContain("alert:", s[12]);
         }
 
         [Fact]
