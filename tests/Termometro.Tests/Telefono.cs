@@ -11,7 +11,8 @@ namespace Termometro.Tests
     // Starts the app as the phone stand-in does, one process a start, and gives back all it printed
     public class Telefono
     {
-        static readonly Lazy<int> portaMeteo = new Lazy<int>(() => { var porta = PortaLibera(); new Meteo.Server(porta); return porta; });
+        static readonly int portaMeteo = PortaLibera();
+        static readonly Meteo.Server meteo = new Meteo.Server(portaMeteo);
 
         public readonly string Dati = Directory.CreateTempSubdirectory("telefono").FullName;
         public readonly Dictionary<string, string> Stato = new Dictionary<string, string>
@@ -22,7 +23,7 @@ namespace Termometro.Tests
 
         public Telefono(int? portaMeteo = null)
         {
-            var porta = portaMeteo ?? Telefono.portaMeteo.Value;
+            var porta = portaMeteo ?? Telefono.portaMeteo;
             Stato["TERMOMETRO_METEO_URL"] = "http://127.0.0.1:" + porta + "/weatherapi/locationforecast/2.0/classic";
             Stato["TERMOMETRO_CITTA_URL"] = "http://127.0.0.1:" + porta + "/reverse";
         }
