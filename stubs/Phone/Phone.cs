@@ -95,21 +95,12 @@ namespace Phone
             Print();
         }
 
-        static IEnumerable<Element> Children(Element e) => e switch
-        {
-            CarouselPage c => new Element[] { c.CurrentPage },
-            ContentPage c => new Element[] { c.Content },
-            ScrollView s => new Element[] { s.Content },
-            Layout l => l.Children,
-            _ => new Element[0],
-        };
-
         // The views on screen: visible, inside visible parents
         static IEnumerable<Element> Visible(Element e)
         {
             if (e == null || (e is VisualElement v && !v.IsVisible)) yield break;
             yield return e;
-            foreach (var c in Children(e).ToList()) foreach (var d in Visible(c)) yield return d;
+            foreach (var c in Element.Children(e).ToList()) foreach (var d in Visible(c)) yield return d;
         }
 
         static Element Find(Page page, string name) => Visible(page).FirstOrDefault(e => e.StyleId == name);

@@ -12,6 +12,19 @@ namespace Xamarin.Forms
     {
         public string StyleId { get; set; }
         public Element Parent { get; set; }
+
+        // What stands inside an element on screen: a carousel shows its current page
+        internal static IEnumerable<Element> Children(Element e)
+        {
+            switch (e)
+            {
+                case CarouselPage c: return new Element[] { c.CurrentPage };
+                case ContentPage c: return new Element[] { c.Content };
+                case ScrollView s: return new Element[] { s.Content };
+                case Layout l: return l.Children;
+                default: return new Element[0];
+            }
+        }
     }
 
     public class VisualElement : Element
@@ -230,15 +243,10 @@ namespace Xamarin.Forms
             Device.BeginInvokeOnMainThread(() => Paint(page));
         }
 
-        static void Paint(object element)
+        static void Paint(Element element)
         {
-            switch (element)
-            {
-                case SkiaSharp.Views.Forms.SKCanvasView canvas: canvas.Paint(); break;
-                case ContentPage p: Paint(p.Content); break;
-                case ScrollView s: Paint(s.Content); break;
-                case Layout l: foreach (var v in l.Children.ToList()) Paint(v); break;
-            }
+            if (element is SkiaSharp.Views.Forms.SKCanvasView canvas) canvas.Paint();
+            foreach (var child in Element.Children(element).ToList()) Paint(child);
         }
     }
 
