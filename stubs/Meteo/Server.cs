@@ -58,8 +58,12 @@ namespace Meteo
                 context.Response.StatusCode = status;
                 var bytes = Encoding.UTF8.GetBytes(body ?? "");
                 context.Response.ContentType = "application/xml; charset=utf-8";
-                await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
-                context.Response.Close();
+                try
+                {
+                    await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }
+                catch (Exception) { context.Response.Abort(); }
             }
         }
 
