@@ -115,7 +115,7 @@ namespace Termometro
             {
                 AggiornaLabel();
 
-                return true; 
+                return Navigation.ModalStack.Contains(this); 
             });
 
         }

@@ -166,6 +166,7 @@ namespace Xamarin.Forms
         Task PushAsync(Page page);
         Task PushModalAsync(Page page);
         Task<Page> PopModalAsync();
+        IReadOnlyList<Page> ModalStack { get; }
     }
 
     class NavigationProxy : INavigation
@@ -192,6 +193,8 @@ namespace Xamarin.Forms
         }
 
         public Task<Page> PopModalAsync() => Task.FromResult(Application.Current.PopModal());
+
+        public IReadOnlyList<Page> ModalStack => Application.Current.ModalStack;
     }
 
     public class Application : Element

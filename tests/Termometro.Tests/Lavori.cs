@@ -174,7 +174,7 @@ namespace Termometro.Tests
 
     public class Foto
     {
-        // A red landscape picture, as the camera sees it
+        // A landscape picture, blue on the left and red on the right, as the camera sees it: lying on its side by 90 degrees
         public static Telefono ConFotocamera()
         {
             var t = new Telefono();
@@ -182,6 +182,7 @@ namespace Termometro.Tests
             using (var bmp = new SKBitmap(64, 48))
             {
                 bmp.Erase(SKColors.Red);
+                bmp.Erase(SKColors.Blue, new SKRectI(0, 0, 32, 48));
                 File.WriteAllBytes(file, bmp.Encode(SKEncodedImageFormat.Png, 100).ToArray());
             }
             t.Stato["PHONE_CAMERA"] = file;
@@ -213,7 +214,9 @@ namespace Termometro.Tests
 
             using var foto = SKBitmap.Decode(salvata);
             Assert.Equal(1080, foto.Width);
+            // turned back upright: the right half on top
             Assert.Equal(SKColors.Red, foto.GetPixel(540, 300));
+            Assert.Equal(SKColors.Blue, foto.GetPixel(540, 800));
             // the place's name at the bottom left, the temperature at the bottom right, in white
             Assert.Contains(Enumerable.Range(0, 300).Select(x => foto.GetPixel(x, 1020)), c => c == SKColors.White);
             Assert.Contains(Enumerable.Range(780, 300).Select(x => foto.GetPixel(x, 1020)), c => c == SKColors.White);

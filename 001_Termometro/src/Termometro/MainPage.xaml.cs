@@ -181,13 +181,13 @@ namespace Termometro {
                 bitmap = SKBitmap.Decode(stream);
             }
 
-            SKBitmap rotated = new SKBitmap(bitmap.Height, bitmap.Width);
+            SKBitmap rotated = gradi % 180 == 0 ? new SKBitmap(bitmap.Width, bitmap.Height) : new SKBitmap(bitmap.Height, bitmap.Width);
 
             using (SKCanvas surface = new SKCanvas(rotated))
             {
-                surface.Translate(rotated.Width, 0);
-                surface.RotateDegrees(90);
-                surface.DrawBitmap(bitmap, 0, 0);
+                surface.Translate(rotated.Width / 2f, rotated.Height / 2f);
+                surface.RotateDegrees((float)gradi);
+                surface.DrawBitmap(bitmap, -bitmap.Width / 2f, -bitmap.Height / 2f);
             }
 
             return rotated;
