@@ -58,7 +58,7 @@ namespace Termometro
             return "sk" + Skin.IDSKIN + "_base_" + getFascia(temperatura) + ".png";
         }
 
-        // Immagine in 001_Termometro/img da sovrapporre alla foto
+        // Immagine in Termometro/img da sovrapporre alla foto
         public static string getNomeOverlayImg(double temperatura)
         {
             return "overlay_" + getFascia(temperatura) + ".png";
