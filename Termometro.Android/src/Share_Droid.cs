@@ -1,14 +1,12 @@
 using System;
 using Xamarin.Forms;
 using Android.Gms.Ads;
-using Android.Gms.Ads;
 using Android.Content;
 using Android.Provider;
 using Android;
 using Android.OS;
 using Android.App;
 using Application = Android.App.Application;
-using Xamarin.Forms;
 using Debug = System.Diagnostics.Debug;
 
 using AndroidX.Core.App;

@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Android.Gms.Ads;
-using Android.Gms.Ads;
 using Android.Content;
 using Android.Provider;
 using Android;

@@ -22,7 +22,6 @@ namespace Xamarin.CommunityToolkit.UI.Views
     public class MediaCapturedEventArgs : EventArgs
     {
         public MediaCapturedEventArgs(byte[] imageData, double rotation) { ImageData = imageData; Rotation = rotation; }
-        public ImageSource Image => null;
         public byte[] ImageData { get; }
         public double Rotation { get; }
     }

@@ -39,7 +39,6 @@ namespace Termometro
         {
             //superiore
             var screenWidth = MainPage.ScreenWidth;
-            var screenHeight = MainPage.ScreenHeight;
             var Margine = screenWidth / 20;
 
             //intestazione
@@ -92,7 +91,7 @@ namespace Termometro
             var resizeinfo = new SKImageInfo(sizeImg, sizeImg);
             var img_resize = imgFoto.Resize(resizeinfo, SKFilterQuality.Medium);
 
-            canvas.DrawBitmap(img_resize, (float)0, (float)0);
+            canvas.DrawBitmap(img_resize, 0, 0);
 
             //////////////////////////RIPRODUCO IL CIELO SU OVERLAY///////////////////////////
 
@@ -105,18 +104,14 @@ namespace Termometro
                 imgFoto = SKBitmap.Decode(stream);
             }        
             img_resize = imgFoto.Resize(info_img, SKFilterQuality.Medium);
-            canvas.DrawBitmap(img_resize, (float)0, (float)0);
+            canvas.DrawBitmap(img_resize, 0, 0);
             ///////////////////////////////////////////
 
             if (DatiMeteo.NomeCitta != "")
             {
-                var citta_pulita = DatiMeteo.NomeCitta;
-                DisegnaTesto(canvas, citta_pulita, 0);
+                DisegnaTesto(canvas, DatiMeteo.NomeCitta, 0);
             }
             DisegnaTesto(canvas, tempTermometro, 1);
-
-            //DATA
-            var data = DateTime.Now;
 
             pngImage = surface.Snapshot().Encode();
             img_conDati = pngImage.AsStream();
@@ -138,8 +133,6 @@ namespace Termometro
 
         void DisegnaTesto(SKCanvas canvas, string Testo, int tipo)
         {
-            var sizeTesto = setTextSizeForWidth(Testo);
-
             using (var paint = new SKPaint())
             {
                 paint.IsAntialias = true;
@@ -159,7 +152,7 @@ namespace Termometro
                         Testo = Testo.Substring(0, 15);
                         Testo += "...";
                     }
-                    paint.TextSize = (float)setTextSizeForWidth(Testo);
+                    paint.TextSize = setTextSizeForWidth(Testo);
                 }
                 else if (tipo == 1)
                 {   //GRADI celsius

@@ -27,7 +27,7 @@ namespace Termometro
                     }
                     if (location.Accuracy.HasValue)
                     {
-                        DatiSensori.PosizioneCorrenteGps.accuratezza = (double)location.Accuracy.Value;
+                        DatiSensori.PosizioneCorrenteGps.accuratezza = location.Accuracy.Value;
                     }
 
                     DatiSensori.isSensoreGpsAble = 1;
@@ -64,7 +64,7 @@ namespace Termometro
                             }
                             if (location.Accuracy.HasValue)
                             {
-                                DatiSensori.PosizioneCorrenteGps.accuratezza = (double)location.Accuracy.Value;
+                                DatiSensori.PosizioneCorrenteGps.accuratezza = location.Accuracy.Value;
                             }
 
                             DatiSensori.isSensoreGpsAble = 1;

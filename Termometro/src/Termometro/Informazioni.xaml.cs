@@ -63,7 +63,6 @@ namespace Termometro
         public void InizializzaSchermo()
         {
             var WidthScreen = MainPage.ScreenWidth;
-            var HeightScreen = MainPage.ScreenHeight;
 
             double mediaWH = WidthScreen / 20;
 

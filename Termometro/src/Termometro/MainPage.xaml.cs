@@ -138,15 +138,11 @@ namespace Termometro {
         private async void xctCameraView_MediaCaptured(object sender, Xamarin.CommunityToolkit.UI.Views.MediaCapturedEventArgs e)
         {
 
-            var img = e.Image;
-
-            var raa = new MemoryStream(e.ImageData);
-
-            var skimage = Rotate(-e.Rotation, raa);
+            var skimage = Rotate(-e.Rotation, new MemoryStream(e.ImageData));
 
 
             double altezzaBorde = (skimage.Height - skimage.Width)/ 2;
-            SKRect originalRect = new SKRect(0, (float)(altezzaBorde), skimage.Width, (float)skimage.Width + (float)altezzaBorde);
+            SKRect originalRect = new SKRect(0, (float)altezzaBorde, skimage.Width, skimage.Width + (float)altezzaBorde);
 
             
             var newbmp = new SKBitmap((int)originalRect.Width, (int)originalRect.Height);
@@ -154,14 +150,11 @@ namespace Termometro {
             var newbmp_originalRect = new SKRect(0, 0, originalRect.Width, originalRect.Height);
 
 
-            SKRect originalRectScale = new SKRect(originalRect.Left, originalRect.Top, originalRect.Right, originalRect.Bottom);
-
-
             using (SKCanvas canvas = new SKCanvas(newbmp))
             {
                 canvas.DrawBitmap(
                     skimage,
-                    originalRectScale,
+                    originalRect,
                     newbmp_originalRect);
             }
 
