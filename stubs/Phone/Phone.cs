@@ -100,7 +100,7 @@ namespace Phone
         {
             if (e == null || (e is VisualElement v && !v.IsVisible)) yield break;
             yield return e;
-            foreach (var c in Element.Children(e).ToList()) foreach (var d in Visible(c)) yield return d;
+            foreach (var c in Element.ChildrenOnScreen(e).ToList()) foreach (var d in Visible(c)) yield return d;
         }
 
         static Element Find(Page page, string name) => Visible(page).FirstOrDefault(e => e.StyleId == name);

@@ -14,7 +14,7 @@ namespace Xamarin.Forms
         public Element Parent { get; set; }
 
         // What stands inside an element on screen: a carousel shows its current page
-        internal static IEnumerable<Element> Children(Element e)
+        internal static IEnumerable<Element> ChildrenOnScreen(Element e)
         {
             switch (e)
             {
@@ -249,7 +249,7 @@ namespace Xamarin.Forms
         static void Paint(Element element)
         {
             if (element is SkiaSharp.Views.Forms.SKCanvasView canvas) canvas.Paint();
-            foreach (var child in Element.Children(element).ToList()) Paint(child);
+            foreach (var child in Element.ChildrenOnScreen(element).ToList()) Paint(child);
         }
     }
 
