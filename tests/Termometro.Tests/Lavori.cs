@@ -39,6 +39,16 @@ namespace Termometro.Tests
             Assert.Contains("LabTemperatura: \"33.0 °C\"", s[4]);
             Assert.Contains("Base: sk1_base_27a35.png", s[4]);
         }
+
+        [Fact]
+        public void ImpostarlaSalvaLaTaraturaCheLaDa()
+        {
+            Environment.SetEnvironmentVariable("PHONE_DATA", Directory.CreateTempSubdirectory("telefono").FullName);
+            Temperatura.TemperaturaBatteria = 31.4;
+            Temperatura.TemperaturaAmbiente = 21;
+
+            Assert.Equal(21, Temperatura.TemperaturaAmbiente, 6);
+        }
     }
 
     public class MeteoEsterno

@@ -25,7 +25,8 @@ namespace Termometro.Tests
             var t = new Telefono();
             t.Stato["PHONE_BRAND"] = "samsung";
             var s = Telefono.Schermate(t.Usa("swipe 5", "tap ButtImpostazioni", "tap ButtCalibrazione",
-                "back", "set PHONE_BRAND xiaomi", "tap ButtCalibrazione", "back", "set PHONE_BRAND acme", "tap ButtCalibrazione",
+                "back", "set PHONE_BRAND xiaomi", "tap ButtCalibrazione",
+                "back", "set PHONE_BRAND sharp", "tap ButtCalibrazione", "back", "set PHONE_BRAND acme", "tap ButtCalibrazione",
                 "tap Img_IcoInfo", "tap Img_IcoInfo", "tap Img_IcoInfo", "tap Img_ico_skin", "tap Img_ico_skin", "tap Img_ico_skin",
                 "tap Img_ico_skin", "tap Img_ico_skin", "tap Img_ico_skin", "tap Img_ico_skin", "wait 5.2"));
 
@@ -33,8 +34,9 @@ namespace Termometro.Tests
             Assert.Contains("Lab_PresenteNelDB: \"Good quality sensor\"", s[3]);
             Assert.Contains("Img_IcoStatus: quality_30.png", s[6]);
             Assert.Contains("Lab_PresenteNelDB: \"Low quality sensor\"", s[6]);
-            Assert.Contains("Img_IcoStatus: quality_0.png", s[9]);
-            Assert.Contains("Lab_PresenteNelDB: \"Sensor not calibrated\"", s[9]);
+            Assert.Contains("Img_IcoStatus: quality_30.png", s[9]);
+            Assert.Contains("Img_IcoStatus: quality_0.png", s[12]);
+            Assert.Contains("Lab_PresenteNelDB: \"Sensor not calibrated\"", s[12]);
             Assert.DoesNotContain("LabDebug", s.Last());
         }
     }

@@ -133,7 +133,6 @@ namespace Termometro
                 if (Lab_Marca.Text.ToLower() == "vivo") { val += 30; }
                 if (Lab_Marca.Text.ToLower() == "sony") { val += 30; }
                 if (Lab_Marca.Text.ToLower() == "sharp") { val += 30; }
-                if (Lab_Marca.Text.ToLower() == "sharp") { val += 30; }
                 if (Lab_Marca.Text.ToLower() == "oppo") { val += 30; }
                 if (Lab_Marca.Text.ToLower() == "lge") { val += 30; }
                 if (Lab_Marca.Text.ToLower() == "lenovo") { val += 30; }

@@ -92,6 +92,7 @@ namespace Termometro
             var img_resize = imgFoto.Resize(resizeinfo, SKFilterQuality.Medium);
 
             canvas.DrawBitmap(img_resize, 0, 0);
+            img_resize.Dispose();
 
             //////////////////////////RIPRODUCO IL CIELO SU OVERLAY///////////////////////////
 
@@ -104,7 +105,9 @@ namespace Termometro
                 imgFoto = SKBitmap.Decode(stream);
             }        
             img_resize = imgFoto.Resize(info_img, SKFilterQuality.Medium);
+            imgFoto.Dispose();
             canvas.DrawBitmap(img_resize, 0, 0);
+            img_resize.Dispose();
             ///////////////////////////////////////////
 
             if (DatiMeteo.NomeCitta != "")
@@ -113,7 +116,9 @@ namespace Termometro
             }
             DisegnaTesto(canvas, tempTermometro, 1);
 
-            pngImage = surface.Snapshot().Encode();
+            using var snapshot = surface.Snapshot();
+            pngImage?.Dispose();
+            pngImage = snapshot.Encode();
             img_conDati = pngImage.AsStream();
         }
 
@@ -180,7 +185,7 @@ namespace Termometro
 
                 using (Stream stream = GetType().GetTypeInfo().Assembly.GetManifestResourceStream("Termometro.img.Oxygen-Regular.ttf"))
                 {
-                    var customTypeface = SKTypeface.FromStream(stream);
+                    using var customTypeface = SKTypeface.FromStream(stream);
                     if (tipo != 2)
                     {
                         paint.Typeface = customTypeface;

@@ -372,7 +372,7 @@ namespace Termometro
             if (photo == null)
                 return;
 
-            var stream = await photo.OpenReadAsync();
+            using var stream = await photo.OpenReadAsync();
 
             using (MemoryStream memory = new MemoryStream())
             {

@@ -138,7 +138,7 @@ namespace Termometro {
         private async void xctCameraView_MediaCaptured(object sender, Xamarin.CommunityToolkit.UI.Views.MediaCapturedEventArgs e)
         {
 
-            var skimage = Rotate(-e.Rotation, new MemoryStream(e.ImageData));
+            using var skimage = Rotate(-e.Rotation, new MemoryStream(e.ImageData));
 
 
             double altezzaBorde = (skimage.Height - skimage.Width)/ 2;
@@ -158,6 +158,7 @@ namespace Termometro {
                     newbmp_originalRect);
             }
 
+            Foto.immagine_foto?.Dispose();
             Foto.immagine_foto = newbmp;
             Foto.FotoPronta = true;
 
@@ -169,7 +170,7 @@ namespace Termometro {
             SKBitmap bitmap = null;
 
 
-            using (SKManagedStream stream = new SKManagedStream(imgstream))
+            using (SKManagedStream stream = new SKManagedStream(imgstream, true))
             {
                 bitmap = SKBitmap.Decode(stream);
             }
@@ -182,6 +183,7 @@ namespace Termometro {
                 surface.RotateDegrees((float)gradi);
                 surface.DrawBitmap(bitmap, -bitmap.Width / 2f, -bitmap.Height / 2f);
             }
+            bitmap.Dispose();
 
             return rotated;
         }

@@ -29,7 +29,7 @@ namespace Termometro
                 }
 
             }
-            set => TemperaturaAmbiente = value;
+            set => Uty.SalvaImpostazioniDouble("TaraturaManual", value - getTemperaturaBatteriaNormalizzataAmbiente());
         }   // in gradi, segnale dalla batteria normalizzato sulla curva da me determinata.
 
         
